@@ -43,12 +43,7 @@ namespace KBiRegdiBD
             catch (TimeoutException ex)
             {
                 InicializaServer();
-                Object Retorno = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-
-                if (Retorno != null)
-                    return (object)Retorno;
-                else
-                    return System.DBNull.Value;
+                throw new COMException(ex.GetType().FullName + Message);
             }
             catch (Exception ex)
             {
@@ -301,7 +296,7 @@ namespace KBiRegdiBD
                 p_data_out = 0;
                 p_txtError = ex.Message;
 
-                return 0;
+                return 1;
             }
             catch (Exception ex)
             {
@@ -515,14 +510,7 @@ namespace KBiRegdiBD
             catch (TimeoutException ex)
             {
                 InicializaServer();
-
-                object[] pDatos = (object[])pDataIN;
-                object[] pRespuesta;
-                int resp = com.EjecutarSQL(pDatos, out pRespuesta, out pStError);
-                pDataOUT = pRespuesta;
-
-                return resp;
-
+                throw new COMException(ex.GetType().FullName + "  " + Message);
             }
             catch (Exception ex)
             {

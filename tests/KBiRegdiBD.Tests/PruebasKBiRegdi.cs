@@ -1,8 +1,14 @@
 using System;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
+using System.ServiceModel.Channels;
+using System.ServiceModel.Description;
+using System.ServiceModel.Dispatcher;
+using System.Threading;
+using KBiRegdiBD.ServiceReference;
 using KBiRegdiServer;
 using Xunit;
 
@@ -145,6 +151,58 @@ namespace KBiRegdiBD.Tests
             host = Programa.Abre(direccion);
             COMException ex = Assert.Throws<COMException>(() => regdi.Generic(DBNull.Value, out datos));
             Assert.EndsWith("El tiempo de inactividad ha sido superado, por favor ingrese nuevamente", ex.Message);
+        }
+
+        // Hace cada operación en el servidor pero retrasa su respuesta, para que el cliente agote su tiempo.
+        private class RespuestaLenta : IEndpointBehavior, IDispatchMessageInspector
+        {
+            public void AddBindingParameters(ServiceEndpoint punto, BindingParameterCollection parametros)
+            {
+            }
+            public void ApplyClientBehavior(ServiceEndpoint punto, ClientRuntime cliente)
+            {
+            }
+            public void ApplyDispatchBehavior(ServiceEndpoint punto, EndpointDispatcher despachador)
+            {
+                despachador.DispatchRuntime.MessageInspectors.Add(this);
+            }
+            public void Validate(ServiceEndpoint punto)
+            {
+            }
+            public object AfterReceiveRequest(ref Message pedido, IClientChannel canal, InstanceContext contexto)
+            {
+                return null;
+            }
+            public void BeforeSendReply(ref Message respuesta, object estado)
+            {
+                Thread.Sleep(1500);
+            }
+        }
+
+        private void AcortaElTiempo()
+        {
+            object canal = typeof(KBiRegdi).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(regdi);
+            ((IContextChannel)canal).OperationTimeout = TimeSpan.FromMilliseconds(500);
+        }
+
+        [Fact]
+        public void TiempoAgotado_NoRepiteLaOperacion_NiDaPorBuenoElLogin()
+        {
+            host.Close();
+            host = new ServiceHost(typeof(ServicioKBiRegdi), new Uri(direccion));
+            host.AddServiceEndpoint(typeof(IKBiRegdiWCF), new NetTcpBinding(SecurityMode.None), "KBiRegdi").Behaviors.Add(new RespuestaLenta());
+            host.Open();
+            regdi.Set_Appserver(direccion, "KBiRegdi");
+            Entra();
+            int errores, cuantos;
+            object parametros = "";
+            AcortaElTiempo();
+            Assert.Throws<COMException>(() => regdi.AS_ApplyUpdates("lento", "uno", 0, out errores, ref dueno));
+            Assert.Equal("uno", regdi.AS_GetRecords("lento", -1, out cuantos, 0, "", ref parametros, ref dueno));
+            AcortaElTiempo();
+            Assert.Throws<COMException>(() => regdi.EjecutarSQL(new object[] { "update" }, out datos, out error));
+            AcortaElTiempo();
+            Assert.NotEqual(0, regdi.ProgramLogin(new object[] { "ana", "clave" }, out datos, out error));
         }
 
         [Fact]
