@@ -21,7 +21,7 @@ namespace KBiRegdiBD
                 Object Retorno = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
 
                 if (Retorno != null)
-                    return (object)Retorno;
+                    return Retorno;
                 else
                     return System.DBNull.Value;
             }
@@ -36,7 +36,7 @@ namespace KBiRegdiBD
                 Object Retorno = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
 
                 if (Retorno != null)
-                    return (object)Retorno;
+                    return Retorno;
                 else
                     return System.DBNull.Value;
             }
@@ -431,9 +431,7 @@ namespace KBiRegdiBD
             try
             {
                 object[] Datos = (object[])pDataIN;
-                int resp = com.GenerarRMT(Datos);
-
-                return resp;
+                return com.GenerarRMT(Datos);
 
             }
             catch (FaultException ex)
